@@ -199,7 +199,7 @@ public static class RollingHash
                         else if ((j - left_size) < right_list.Count)
                         {
                             left_array.Add("");
-                            right_array.Add(right_list[j - left_size].Word);
+                            right_array.Add(right_list[j - left_size].Word + ",1," + (right_list[j - left_size].Y + 1) + "," + (right_list[j - left_size].X + 1));
                         }
                         else
                         {
@@ -246,7 +246,7 @@ public static class RollingHash
                     }
                     sb_l.Remove(0, sb_l.Length);
                     sb_r.Remove(0, sb_r.Length);
-                    maxlines = 0;
+                    maxlines = -1;
                 }
                 else
                 {
@@ -280,6 +280,12 @@ public static class RollingHash
                 HtmlBuilder.AppendLine("<div style='clear:both;height:10px;line-height:0px;font-size:1px;'></div>");
                 maxlines = 0;
             }
+        }
+        if (maxlines > 0)
+        {
+            HtmlBuilder.AppendLine("<table cellpadding=0 cellspacing=0 border=1 bordercolor='#EEEEEE' style='border-collapse:collapse;'>");
+            HtmlBuilder.Append(sb_l.ToString() + "</tr>");
+            HtmlBuilder.Append(sb_r.ToString() + "</tr>");
         }
         HtmlBuilder.AppendLine("</table>");
 
@@ -479,7 +485,7 @@ public class RollHashHelper
             int len_y = anchors[i].Y - anchors[i - 1].Y;
             if ((len_x + len_y) < 16)
             {
-                anchors.Remove(anchors[i]);
+                anchors.Remove(i == (anchors.Count - 1) ? anchors[i - 1] : anchors[i]);
                 i--;
             }
         }
