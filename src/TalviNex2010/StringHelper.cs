@@ -144,7 +144,7 @@ public static class StringHelper
     {
         if (hex.Length == 2)
         {
-            byte[] bb = new byte[1];
+            byte[] bb = new byte[2];
             bb[0] = Byte.Parse(hex, NumberStyles.HexNumber);
             return Encoding.Unicode.GetString(bb);
         }
@@ -185,7 +185,7 @@ public static class StringHelper
     {
         int h = Chinese2Integer(w);
 
-        if (h < 0x4e00 || h > 0x2FA1D)
+        if (h < 0x3400 || h > 0x2FA1D)
         {
             return false;
         }
