@@ -57,28 +57,19 @@ public class CompareTests
         Assert.Equal("对比结果：①29字，差距3字；②32字，差距6字。", report);
     }
 
-    [Fact]
-    public void ShortTextsKeepTheirClosingAnchor()
+    // abc/abd goes through the diff branch, abc/中,文 through the one for texts with no character in common;
+    // both are shorter than 16 characters together, so they keep only their closing anchor.
+    [Theory]
+    [InlineData("abc", "abd", "ab[c]　", "ab　{d}", "对比结果：①3字，差距1字；②3字，差距1字。")]
+    [InlineData("abc", "中,文", "[a][b][c]　　　", "　　　{中}{,}{文}", "对比结果：①3字，差距3字；②3字，差距3字。")]
+    public void ShortTextsComeOutWhole(String source, String compare, String sourceRow, String compareRow, String expected)
     {
         String report;
-        List<String[]> tables = Tables(Execute("abc", "abd", false, out report));
+        List<String[]> tables = Tables(Execute(source, compare, false, out report));
 
         Assert.Single(tables);
-        Assert.Equal("ab[c]　", tables[0][0]);
-        Assert.Equal("ab　{d}", tables[0][1]);
-        Assert.Equal("对比结果：①3字，差距1字；②3字，差距1字。", report);
-    }
-
-    [Fact]
-    public void TextsWithNoCharacterInCommonComeOutWhole()
-    {
-        String report;
-        List<String[]> tables = Tables(Execute("abc", "中,文", false, out report));
-
-        Assert.Single(tables);
-        Assert.Equal("[a][b][c]　　　", tables[0][0]);
-        Assert.Equal("　　　{中}{,}{文}", tables[0][1]);
-        Assert.Equal("对比结果：①3字，差距3字；②3字，差距3字。", report);
+        Assert.Equal(new String[] { sourceRow, compareRow }, tables[0]);
+        Assert.Equal(expected, report);
     }
 
     [Fact]
