@@ -130,7 +130,7 @@ public static class StringHelper
         else if (ubytes.Length == 4)
         {
             byte[] bb = new byte[3];
-            bb[0] = (byte)((ubytes[0] << 4) | ((ubytes[1] & 0x30) >> 4));
+            bb[0] = (byte)(((ubytes[0] & 0x07) << 2) | ((ubytes[1] & 0x30) >> 4));
             bb[1] = (byte)((ubytes[1] << 4) | ((ubytes[2] >> 2) & 0x0f));
             bb[2] = (byte)((ubytes[2] << 6) | (ubytes[3] & 0x3f));
 
@@ -158,10 +158,11 @@ public static class StringHelper
         else if (hex.Length == 5)
         {
             byte[] bb = new byte[4];
+            byte b0 = Convert.ToByte(Byte.Parse(hex.Substring(0, 1), NumberStyles.HexNumber));
             byte b1 = Convert.ToByte(Byte.Parse(hex.Substring(1, 2), NumberStyles.HexNumber));
             byte b2 = Convert.ToByte(Byte.Parse(hex.Substring(3, 2), NumberStyles.HexNumber));
-            bb[0] = 0xf0;
-            bb[1] = (byte)((b1 >> 4) & 0x0f | 0xa0);
+            bb[0] = (byte)(0xf0 | (b0 >> 2));
+            bb[1] = (byte)((b1 >> 4) & 0x0f | ((b0 & 0x03) << 4) | 0x80);
             bb[2] = (byte)((b2 >> 6) | ((b1 & 0x0f) << 2) | 0x80);
             bb[3] = (byte)((b2 & 0x3f) | 0x80);
             return Encoding.UTF8.GetString(bb);

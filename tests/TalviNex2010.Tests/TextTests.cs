@@ -26,11 +26,11 @@ public class TextTests
     [Fact]
     public void WideSplitGivesOneXCharForEachUtf8Character()
     {
-        List<XChar> chars = StringHelper.WideSplit("a中𠀀, 1");
+        List<XChar> chars = StringHelper.WideSplit("a中𠀀, 1é");
 
-        Assert.Equal(new String[] { "a", "中", "𠀀", ",", " ", "1" }, chars.ConvertAll(c => c.Word).ToArray());
-        Assert.Equal(new int[] { 1, 3, 4, 1, 1, 1 }, chars.ConvertAll(c => c.Bytes).ToArray());
-        Assert.Equal(new Boolean[] { true, true, true, false, false, true }, chars.ConvertAll(c => c.IsAlpha()).ToArray());
+        Assert.Equal(new String[] { "a", "中", "𠀀", ",", " ", "1", "é" }, chars.ConvertAll(c => c.Word).ToArray());
+        Assert.Equal(new int[] { 1, 3, 4, 1, 1, 1, 2 }, chars.ConvertAll(c => c.Bytes).ToArray());
+        Assert.Equal(new Boolean[] { true, true, true, false, false, true, true }, chars.ConvertAll(c => c.IsAlpha()).ToArray());
     }
 
     [Fact]
@@ -43,6 +43,8 @@ public class TextTests
         Assert.Equal("A", StringHelper.Unicode2String("41"));
         Assert.Equal("中", StringHelper.Unicode2String("4E2D"));
         Assert.Equal("𠀀", StringHelper.Unicode2String("20000"));
+        Assert.Equal("😀", StringHelper.Unicode2String("1F600"));
+        Assert.Equal("0E-01-00", StringHelper.ToUnicodeString("\U000E0100", out id));
         Assert.Equal(new Boolean[] { true, true, true, false, false }, Array.ConvertAll(new String[] { "㐀", "中", "𠀀", "a", "，" }, StringHelper.IsChineseZi));
     }
 

@@ -47,7 +47,7 @@ public class XChar
         else if (wb.Length == 2)
         {
             int hashcode = Word[0];
-            if ((hashcode >= 256) && (hashcode <= 687))
+            if ((hashcode >= 192) && (hashcode <= 687))
             {
                 return true;
             }
