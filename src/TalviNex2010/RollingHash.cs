@@ -93,7 +93,7 @@ public static class RollingHash
                 Hashtable hasht = new Hashtable();
                 for (int f = 0; f < diff_list.Count; f++)
                 {
-                    TextDiff diff = (TextDiff)diff_list[f];
+                    TextDiff diff = diff_list[f];
                     String position = diff.IsDeleted() ? "SOURCE_" : "COMPARE_";
                     for (int j = 0; j < diff.getDiffLength(); j++)
                     {

@@ -158,9 +158,9 @@ public static class StringHelper
         else if (hex.Length == 5)
         {
             byte[] bb = new byte[4];
-            byte b0 = Convert.ToByte(Byte.Parse(hex.Substring(0, 1), NumberStyles.HexNumber));
-            byte b1 = Convert.ToByte(Byte.Parse(hex.Substring(1, 2), NumberStyles.HexNumber));
-            byte b2 = Convert.ToByte(Byte.Parse(hex.Substring(3, 2), NumberStyles.HexNumber));
+            byte b0 = Byte.Parse(hex.Substring(0, 1), NumberStyles.HexNumber);
+            byte b1 = Byte.Parse(hex.Substring(1, 2), NumberStyles.HexNumber);
+            byte b2 = Byte.Parse(hex.Substring(3, 2), NumberStyles.HexNumber);
             bb[0] = (byte)(0xf0 | (b0 >> 2));
             bb[1] = (byte)((b1 >> 4) & 0x0f | ((b0 & 0x03) << 4) | 0x80);
             bb[2] = (byte)((b2 >> 6) | ((b1 & 0x0f) << 2) | 0x80);

@@ -283,7 +283,7 @@ public static class TextComparer
         {
             for (int s = 0; s < source_length; s++)
             {
-                barr[c, s] = (String.Compare(compareTo[c].Word, source[s].Word) == 0 ? true : false);
+                barr[c, s] = String.Compare(compareTo[c].Word, source[s].Word) == 0;
             }
         }
         return barr;
