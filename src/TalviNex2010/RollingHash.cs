@@ -217,7 +217,6 @@ public static class RollingHash
         StringBuilder HtmlBuilder = new StringBuilder();
         StringBuilder sb_l = new StringBuilder();
         StringBuilder sb_r = new StringBuilder();
-        int show_width = SHOW_WIDTH;
         int maxlines = 0;
         int differs1 = 0;
         int differs2 = 0;
@@ -267,7 +266,7 @@ public static class RollingHash
                 differs2++;
             }
             maxlines++;
-            if (maxlines == show_width)
+            if (maxlines == SHOW_WIDTH)
             {
                 sb_l.Append("</tr>");
                 sb_r.Append("</tr>");
@@ -418,13 +417,13 @@ public class RollHashHelper
         int i = compare_start;
         while (i < compare_end - anchor_length)
         {
-            int tmp = i;
-            List<XChar> k = GetRange(compare_array, i, anchor_length, out tmp);
+            int next;
+            List<XChar> k = GetRange(compare_array, i, anchor_length, out next);
             int j = FindAnchor(Dic1, ArrayToString(k));
             if (j >= source_start && j < source_end)
             {
                 fits_anchors.Add(new Anchor(j, i));
-                i = tmp;
+                i = next;
             }
             else
             {
@@ -435,13 +434,13 @@ public class RollHashHelper
         int s = source_start;
         while (s < source_end - anchor_length)
         {
-            int tmp = s;
-            List<XChar> k = GetRange(source_array, s, anchor_length, out tmp);
+            int next;
+            List<XChar> k = GetRange(source_array, s, anchor_length, out next);
             int c = FindAnchor(Dic2, ArrayToString(k));
             if (c >= compare_start && c < compare_end)
             {
                 fits_anchors.Add(new Anchor(s, c));
-                s = tmp;
+                s = next;
             }
             else
             {
