@@ -29,7 +29,7 @@ public static class RollingHash
     public static string ExecuteArray(List<XChar> source_array, List<XChar> compare_array, Boolean removeMarks, out string report)
     {
         int anchorlength = 32;
-        int min_gap_length = 1024;
+        int min_gap_length = TextComparer.max_compare_length;
         List<Anchor> anchors = new List<Anchor>();
 
         RollHashHelper helper = new RollHashHelper();
