@@ -19,21 +19,21 @@ public static class StringHelper
     {
         List<XChar> chars = WideSplit(buf);
         StringBuilder sb = new StringBuilder();
-        String Me = "";
+        String last = "";
         foreach (XChar item in chars)
         {
             if (IsChineseZi(item.Word))
             {
                 sb.Append(item.Word);
-                Me = item.Word;
+                last = item.Word;
             }
             else
             {
-                if (Me != " ")
+                if (last != " ")
                 {
                     sb.Append(" ");
                 }
-                Me = " ";
+                last = " ";
             }
         }
         return sb.ToString();

@@ -46,44 +46,44 @@ public class XChar
         }
         else if (wb.Length == 2)
         {
-            int hashcode = Word[0];
-            if ((hashcode >= 192) && (hashcode <= 687))
+            int code = Word[0];
+            if ((code >= 192) && (code <= 687))
             {
                 return true;
             }
-            else if ((hashcode >= 880) && (hashcode <= 7615))
+            else if ((code >= 880) && (code <= 7615))
             {
                 return true;
             }
-            else if ((hashcode >= 7680) && (hashcode <= 8191))
+            else if ((code >= 7680) && (code <= 8191))
             {
                 return true;
             }
-            else if ((hashcode >= 11264) && (hashcode <= 11775))
+            else if ((code >= 11264) && (code <= 11775))
             {
                 return true;
             }
-            else if ((hashcode >= 11904) && (hashcode <= 12255))
+            else if ((code >= 11904) && (code <= 12255))
             {
                 return true;
             }
-            else if ((hashcode >= 12352) && (hashcode <= 65023))
+            else if ((code >= 12352) && (code <= 65023))
             {
                 return true;
             }
-            else if ((hashcode >= 65136) && (hashcode <= 65279))
+            else if ((code >= 65136) && (code <= 65279))
             {
                 return true;
             }
-            else if ((hashcode >= 65296) && (hashcode <= 65305))
+            else if ((code >= 65296) && (code <= 65305))
             {
                 return true;
             }
-            else if ((hashcode >= 65313) && (hashcode <= 65338))
+            else if ((code >= 65313) && (code <= 65338))
             {
                 return true;
             }
-            else if ((hashcode >= 65345) && (hashcode <= 65370))
+            else if ((code >= 65345) && (code <= 65370))
             {
                 return true;
             }
