@@ -42,9 +42,9 @@ public static class RollingHash
             Boolean diff_found = false;
             for (int a = anchors.Count, i = 1; i < a; i++)
             {
-                int sogl = anchors[i].X - anchors[i - 1].X;
-                int cogl = anchors[i].Y - anchors[i - 1].Y;
-                if (sogl >= min_gap_length || cogl >= min_gap_length)
+                int source_gap = anchors[i].X - anchors[i - 1].X;
+                int compare_gap = anchors[i].Y - anchors[i - 1].Y;
+                if (source_gap >= min_gap_length || compare_gap >= min_gap_length)
                 {
                     helper.BuildAnchors(ref anchors, source_array, compare_array, anchors[i - 1].X, anchors[i - 1].Y, anchors[i].X, anchors[i].Y, anchorlength - l * 4);
                     diff_found = true;
@@ -90,23 +90,23 @@ public static class RollingHash
             List<TextDiff> diff_list = TextComparer.compare(left_list, right_list);
             if (diff_list.Count > 0)
             {
-                Hashtable hasht = new Hashtable();
+                Hashtable diff_keys = new Hashtable();
                 for (int f = 0; f < diff_list.Count; f++)
                 {
                     TextDiff diff = diff_list[f];
                     String position = diff.IsDeleted() ? "SOURCE_" : "COMPARE_";
                     for (int j = 0; j < diff.getDiffLength(); j++)
                     {
-                        hasht.Add(position + (j + diff.getDiffStartIndex()), 1);
+                        diff_keys.Add(position + (j + diff.getDiffStartIndex()), 1);
                     }
                 }
 
                 int so = 0;
-                int sf = 0;
-                while (so + sf < left_size + right_size)
+                int co = 0;
+                while (so + co < left_size + right_size)
                 {
                     Boolean out_put = false;
-                    if (hasht[("SOURCE_" + so)] != null)
+                    if (diff_keys[("SOURCE_" + so)] != null)
                     {
                         int x = left_list[so].X;
                         int y = left_list[so].Y;
@@ -116,14 +116,14 @@ public static class RollingHash
                         so++;
                         diffcount++;
                     }
-                    else if (hasht[("COMPARE_" + sf)] != null)
+                    else if (diff_keys[("COMPARE_" + co)] != null)
                     {
-                        int x = right_list[sf].X;
-                        int y = right_list[sf].Y;
+                        int x = right_list[co].X;
+                        int y = right_list[co].Y;
                         left_array.Add("");
-                        right_array.Add(right_list[sf].Word + ",1," + (y + 1) + "," + (x + 1));
+                        right_array.Add(right_list[co].Word + ",1," + (y + 1) + "," + (x + 1));
                         out_put = true;
-                        sf++;
+                        co++;
                         diffcount++;
                     }
 
@@ -134,12 +134,12 @@ public static class RollingHash
                         left_array.Add(left_list[so].Word + ",0," + (y + 1) + "," + (x + 1));
                         diffcount++;
                         so++;
-                        if (sf < right_size)
+                        if (co < right_size)
                         {
-                            x = right_list[sf].X;
-                            y = right_list[sf].Y;
-                            right_array.Add(right_list[sf].Word + ",1," + (y + 1) + "," + (x + 1));
-                            sf++;
+                            x = right_list[co].X;
+                            y = right_list[co].Y;
+                            right_array.Add(right_list[co].Word + ",1," + (y + 1) + "," + (x + 1));
+                            co++;
                         }
                         else
                         {
@@ -222,16 +222,16 @@ public static class RollingHash
         int differs2 = 0;
         for (int m = 0; m < left_array.Count; m++)
         {
-            String nbsp_l = W(left_array[m]);
-            String nbsp_r = W(right_array[m]);
+            String word_l = CellWord(left_array[m]);
+            String word_r = CellWord(right_array[m]);
             if (maxlines == 0)
             {
                 sb_l.Append("<tr>");
                 sb_r.Append("<tr>");
             }
-            if (nbsp_l == nbsp_r)
+            if (word_l == word_r)
             {
-                if (nbsp_l == "\n")
+                if (word_l == "\n")
                 {
                     sb_l.Append("</tr>");
                     sb_r.Append("</tr>");
@@ -249,20 +249,20 @@ public static class RollingHash
                 }
                 else
                 {
-                    sb_l.Append("<td style='text-align:center;'>" + WebUtility.HtmlEncode(nbsp_l) + "</td>");
-                    sb_r.Append("<td style='text-align:center;'>" + WebUtility.HtmlEncode(nbsp_r) + "</td>");
+                    sb_l.Append("<td style='text-align:center;'>" + WebUtility.HtmlEncode(word_l) + "</td>");
+                    sb_r.Append("<td style='text-align:center;'>" + WebUtility.HtmlEncode(word_r) + "</td>");
                 }
             }
-            else if (nbsp_l.Length > right_array[m].Length)
+            else if (word_l.Length > right_array[m].Length)
             {
-                sb_l.Append("<td style='text-align:center;background-color:#FFFFAA;'><font color=red>" + WebUtility.HtmlEncode(nbsp_l) + "</font></td>");
-                sb_r.Append("<td style='text-align:center;'>" + WebUtility.HtmlEncode(nbsp_r) + "</td>");
+                sb_l.Append("<td style='text-align:center;background-color:#FFFFAA;'><font color=red>" + WebUtility.HtmlEncode(word_l) + "</font></td>");
+                sb_r.Append("<td style='text-align:center;'>" + WebUtility.HtmlEncode(word_r) + "</td>");
                 differs1++;
             }
             else
             {
-                sb_l.Append("<td style='text-align:center;'>" + WebUtility.HtmlEncode(nbsp_l) + "</td>");
-                sb_r.Append("<td style='text-align:center;background-color:#FFFFAA;'><font color=blue>" + WebUtility.HtmlEncode(nbsp_r) + "</font></td>");
+                sb_l.Append("<td style='text-align:center;'>" + WebUtility.HtmlEncode(word_l) + "</td>");
+                sb_r.Append("<td style='text-align:center;background-color:#FFFFAA;'><font color=blue>" + WebUtility.HtmlEncode(word_r) + "</font></td>");
                 differs2++;
             }
             maxlines++;
@@ -294,7 +294,7 @@ public static class RollingHash
 
     public static int SHOW_WIDTH = 40;
 
-    static String W(String buf)
+    static String CellWord(String buf)
     {
         if (buf.Length < 1)
         {
@@ -411,15 +411,15 @@ public class RollHashHelper
     public void BuildAnchors(ref List<Anchor> fits_anchors, List<XChar> source_array, List<XChar> compare_array, int source_start, int compare_start, int source_end, int compare_end, int anchor_length)
     {
         int span = 1;
-        Hashtable Dic1 = Initialize(source_array, source_start, source_end, anchor_length);
-        Hashtable Dic2 = Initialize(compare_array, compare_start, compare_end, anchor_length);
+        Hashtable source_dic = Initialize(source_array, source_start, source_end, anchor_length);
+        Hashtable compare_dic = Initialize(compare_array, compare_start, compare_end, anchor_length);
         fits_anchors.Add(new Anchor(source_start, compare_start));
         int i = compare_start;
         while (i < compare_end - anchor_length)
         {
             int next;
             List<XChar> k = GetRange(compare_array, i, anchor_length, out next);
-            int j = FindAnchor(Dic1, ArrayToString(k));
+            int j = FindAnchor(source_dic, ArrayToString(k));
             if (j >= source_start && j < source_end)
             {
                 fits_anchors.Add(new Anchor(j, i));
@@ -436,7 +436,7 @@ public class RollHashHelper
         {
             int next;
             List<XChar> k = GetRange(source_array, s, anchor_length, out next);
-            int c = FindAnchor(Dic2, ArrayToString(k));
+            int c = FindAnchor(compare_dic, ArrayToString(k));
             if (c >= compare_start && c < compare_end)
             {
                 fits_anchors.Add(new Anchor(s, c));
