@@ -123,7 +123,7 @@ public static class TextComparer
     static double pathScore(List<Anchor> path)
     {
         double score = 0;
-        double baohu = 0;
+        double streak = 0;
         for (int i = 0; i < path.Count - 1; i++)
         {
             Anchor item = path[i];
@@ -131,30 +131,28 @@ public static class TextComparer
             if (item.X >= 1000000 || item.Y >= 1000000 || next.X >= 1000000 || next.Y >= 1000000)
             {
                 //有断层，结算累计分值
-                score += baohu;
-                baohu = 0;
+                score += streak;
+                streak = 0;
             }
             else
             {
                 if (next.X == item.X + 1 && next.Y == item.Y + 1)
                 {
                     //顺道，连续加分
-                    baohu++;
-                    score += Math.Min(Math.Sqrt(baohu) - 1, 10);
+                    streak++;
+                    score += Math.Min(Math.Sqrt(streak) - 1, 10);
                 }
                 else
                 {
                     //非顺道，按跨度扣分
                     int xabs = Math.Abs(next.X - item.X);
                     int yabs = Math.Abs(next.Y - item.Y);
-                    baohu = Math.Min(Math.Sqrt(Math.Max(xabs, yabs)), 10);
-                    score -= baohu;
-                    baohu = 0;
+                    score -= Math.Min(Math.Sqrt(Math.Max(xabs, yabs)), 10);
+                    streak = 0;
                 }    
             }
         }
-        score += baohu;
-        baohu = 0;
+        score += streak;
         return score;
     }
 
@@ -221,7 +219,7 @@ public static class TextComparer
         }
 
         List<Anchor> tlist = new List<Anchor>();
-        int tmpdiff = -1;
+        int min_diff = -1;
         //横坐标从合适的地方开始
         for (int i = p.X; i < compare_length; i++)
         {
@@ -236,13 +234,13 @@ public static class TextComparer
 
                 if (barr[i, j] && miarr[i, j] == miarr[p.X, p.Y])
                 {
-                    if (tmpdiff == -1)
+                    if (min_diff == -1)
                     {
-                        tmpdiff = diarr[i, j];
+                        min_diff = diarr[i, j];
                     }
-                    else if (diarr[i, j] < tmpdiff)
+                    else if (diarr[i, j] < min_diff)
                     {
-                        tmpdiff = diarr[i, j];
+                        min_diff = diarr[i, j];
                     }
 
                     //缓存匹配对应的所有多值坐标
@@ -257,7 +255,7 @@ public static class TextComparer
             for (int k = tlist.Count - 1; k >= 0; k--)
             {
                 Anchor tp = tlist[k];
-                if (diarr[tp.X, tp.Y] > tmpdiff)
+                if (diarr[tp.X, tp.Y] > min_diff)
                 {
                     tlist.Remove(tp);
                 }
@@ -301,12 +299,12 @@ public static class TextComparer
         {
             for (int s = source_length - 1; s >= 0; s--)
             {
-                int baohu = barr[c, s] ? 1 : 0;
-                int dijiao = (c + 1 >= compare_length || s + 1 >= source_length) ? 0 : miarr[c + 1, s + 1];
-                int youjue = (c + 1 >= compare_length) ? 0 : miarr[c + 1, s];
-                int zuojue = (s + 1 >= source_length) ? 0 : miarr[c, s + 1];
-                int duijiao = baohu + dijiao;
-                miarr[c, s] = duijiao > youjue ? (duijiao > zuojue ? duijiao : zuojue) : (youjue > zuojue ? youjue : zuojue);
+                int match = barr[c, s] ? 1 : 0;
+                int diagonal = (c + 1 >= compare_length || s + 1 >= source_length) ? 0 : miarr[c + 1, s + 1];
+                int down = (c + 1 >= compare_length) ? 0 : miarr[c + 1, s];
+                int right = (s + 1 >= source_length) ? 0 : miarr[c, s + 1];
+                int matched = match + diagonal;
+                miarr[c, s] = matched > down ? (matched > right ? matched : right) : (down > right ? down : right);
             }
         }
         return miarr;
