@@ -71,8 +71,8 @@ public static class RollingHash
 
         for (int i = 0; i < anchors.Count; i++)
         {
-            List<XChar> left_list = new List<XChar>();
-            List<XChar> right_list = new List<XChar>();
+            List<XChar> left_list;
+            List<XChar> right_list;
             if (i == 0)
             {
                 left_list = source_array.GetRange(0, anchors[i].X);

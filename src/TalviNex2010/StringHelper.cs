@@ -172,7 +172,7 @@ public static class StringHelper
 
     public static int Chinese2Integer(String w)
     {
-        int ret = 0;
+        int ret;
         ToUnicodeString(w, out ret);
         return ret;
     }
